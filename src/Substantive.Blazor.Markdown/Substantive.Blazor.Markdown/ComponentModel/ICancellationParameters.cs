@@ -1,0 +1,6 @@
+namespace Substantive.ComponentModel.Blazor;
+
+public interface ICancellationParameters
+{
+  CancellationToken OperationCancellationToken { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Substantive.ComponentModel.Blazor;
+
+public interface IDomIdParameters
+{
+  string Id { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Substantive.Blazor.Markdown;
+
+public enum MarkdownPresets
+{
+  DefaultConfig
+}

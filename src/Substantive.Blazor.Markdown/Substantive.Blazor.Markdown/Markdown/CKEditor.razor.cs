@@ -23,7 +23,7 @@ public class CKEditor : ComponentBase, ICancellationParameters, IDomIdParameters
   {
     if (firstRender)
     {
-      await MarkdownEditor.InitializeEditor(Id, Value ?? string.Empty, OperationCancellationToken).ConfigureAwait(false);
+      await MarkdownEditor.InitializeEditor(Id, Value ?? string.Empty, this, OperationCancellationToken).ConfigureAwait(false);
     }
   }
 

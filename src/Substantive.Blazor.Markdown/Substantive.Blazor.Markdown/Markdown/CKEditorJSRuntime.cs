@@ -7,15 +7,17 @@ public class CKEditorJSRuntime : IAsyncDisposable, IMarkdownEditor
 {
   private readonly Lazy<Task<IJSObjectReference>> jsModuleTask;
   private object editorInstance;
+  private IDisposable? componentReference;
 
   public CKEditorJSRuntime(IJSRuntime jsRuntime) =>
     jsModuleTask = new(() => jsRuntime.InvokeAsync<IJSObjectReference>("import", $"./_content/{GetType().GetTypeInfo().Assembly.GetName().Name}/dist/js/JSInteropAdapter.bundle.js").AsTask());
 
-  public async ValueTask InitializeEditor(string elementId, string content, CancellationToken cancellationToken = default)
+  public async ValueTask InitializeEditor(string elementId, string content, object component, CancellationToken cancellationToken = default)
   {
     var jsModule = await jsModuleTask.Value.ConfigureAwait(false);
+    componentReference = DotNetObjectReference.Create(component);
     ValueTask<IJSObjectReference> task = jsModule.InvokeAsync<IJSObjectReference>("initializeCKEditor", cancellationToken,
-      elementId, content);
+      elementId, content, componentReference, (component as CKEditor)?.LicenseKey);
     editorInstance = await task.ConfigureAwait(false);
   }
 
@@ -68,6 +70,7 @@ public class CKEditorJSRuntime : IAsyncDisposable, IMarkdownEditor
   public async ValueTask DisposeAsync()
   {
     if (!jsModuleTask.IsValueCreated) { return; }
+    componentReference?.Dispose();
     try
     {
       var jsModule = await jsModuleTask.Value.ConfigureAwait(false);

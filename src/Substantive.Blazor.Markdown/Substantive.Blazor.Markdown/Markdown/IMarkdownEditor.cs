@@ -2,7 +2,7 @@ namespace Substantive.Blazor.Markdown;
 
 public interface IMarkdownEditor
 {
-  ValueTask InitializeEditor(string elementId, string content, CancellationToken cancellationToken = default);
+  ValueTask InitializeEditor(string elementId, string content, object component, CancellationToken cancellationToken = default);
   ValueTask<string> GetContent(CancellationToken cancellationToken = default);
   ValueTask ToggleBold(CancellationToken cancellationToken = default);
   ValueTask ToggleItalic(CancellationToken cancellationToken = default);

@@ -23,7 +23,7 @@ public class MilkdownEditor : ComponentBase, ICancellationParameters, IDomIdPara
   {
     if (firstRender)
     {
-      await MarkdownEditor.InitializeEditor(Id, Value, OperationCancellationToken).ConfigureAwait(false);
+      await MarkdownEditor.InitializeEditor(Id, Value, this, OperationCancellationToken).ConfigureAwait(false);
     }
   }
 

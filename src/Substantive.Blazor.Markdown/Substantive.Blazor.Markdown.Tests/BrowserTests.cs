@@ -53,9 +53,10 @@ public class BrowserTests(ExampleAppFixture example) : IClassFixture<ExampleAppF
   {
     var page = await OpenAsync();
     var editor = page.Locator("#ck");
+    var getContent = editor.Locator("button", new() { HasText = "GetContent()" });
     var content = editor.Locator(".content");
 
-    await editor.Locator("button", new() { HasText = "GetContent()" }).ClickAsync();
+    await getContent.ClickAsync();
     await Expect(content).ToHaveTextAsync("# CKEditor\n\nHello world");
 
     await editor.Locator(".ck-editor__editable p").ClickAsync();
@@ -65,7 +66,32 @@ public class BrowserTests(ExampleAppFixture example) : IClassFixture<ExampleAppF
 
     await page.Keyboard.PressAsync("Control+A");
     await editor.Locator(".commands button", new() { HasText = "Bold" }).ClickAsync();
-    await editor.Locator("button", new() { HasText = "GetContent()" }).ClickAsync();
+    await getContent.ClickAsync();
     await Expect(content).ToContainTextAsync("**Hello world typed**");
+  }
+
+  [Fact]
+  public async Task MilkdownEditor_binds_its_value_and_runs_commands()
+  {
+    var page = await OpenAsync();
+    var editor = page.Locator("#milkdown");
+    var getContent = editor.Locator("button", new() { HasText = "GetContent()" });
+    var content = editor.Locator(".content");
+    await Expect(editor.Locator(".ProseMirror")).ToBeVisibleAsync();
+
+    await getContent.ClickAsync();
+    await Expect(content).ToHaveTextAsync("# Milkdown\n\nHello world\n");
+
+    await editor.Locator(".ProseMirror p").ClickAsync();
+    await page.Keyboard.PressAsync("End");
+    await page.Keyboard.PressAsync("Shift+Home");
+    await editor.Locator(".commands button", new() { HasText = "Bold" }).ClickAsync();
+    await getContent.ClickAsync();
+    await Expect(content).ToHaveTextAsync("# Milkdown\n\n**Hello world**\n");
+    await Expect(editor.Locator(".value")).ToHaveTextAsync("# Milkdown\n\n**Hello world**\n");
+
+    await editor.Locator(".commands button", new() { HasText = "Undo" }).ClickAsync();
+    await getContent.ClickAsync();
+    await Expect(content).ToHaveTextAsync("# Milkdown\n\nHello world\n");
   }
 }

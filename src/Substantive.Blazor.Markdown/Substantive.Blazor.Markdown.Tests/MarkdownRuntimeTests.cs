@@ -16,11 +16,12 @@ public class MarkdownRuntimeTests
   }
 
   [Fact]
-  public async Task CKEditor_runtime_refuses_calls_before_InitializeEditor()
+  public async Task Editor_runtimes_refuse_calls_before_InitializeEditor()
   {
-    var editor = new CKEditorJSRuntime(null!);
-
-    Assert.Equal("Editor is not initialized.", (await Assert.ThrowsAsync<InvalidOperationException>(() => editor.GetContent().AsTask())).Message);
-    await Assert.ThrowsAsync<InvalidOperationException>(() => editor.ToggleBold().AsTask());
+    foreach (IMarkdownEditor editor in new IMarkdownEditor[] { new CKEditorJSRuntime(null!), new MilkdownEditorJSRuntime(null!) })
+    {
+      Assert.Equal("Editor is not initialized.", (await Assert.ThrowsAsync<InvalidOperationException>(() => editor.GetContent().AsTask())).Message);
+      await Assert.ThrowsAsync<InvalidOperationException>(() => editor.ToggleBold().AsTask());
+    }
   }
 }

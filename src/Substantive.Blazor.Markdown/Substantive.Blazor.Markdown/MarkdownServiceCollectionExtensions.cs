@@ -8,5 +8,6 @@ public static class MarkdownServiceCollectionExtensions
   public static IServiceCollection AddSubstantiveMarkdown(this IServiceCollection services) =>
     services
       .AddScoped<IMarkdownParser, MarkdownParserJSRuntime>()
-      .AddKeyedScoped<IMarkdownEditor, CKEditorJSRuntime>("CkEditor");
+      .AddKeyedScoped<IMarkdownEditor, CKEditorJSRuntime>("CkEditor")
+      .AddKeyedScoped<IMarkdownEditor, MilkdownEditorJSRuntime>("MilkdownEditor");
 }

@@ -6,6 +6,17 @@ import 'ckeditor5/ckeditor5.css';
 import TurndownService from 'turndown';
 import { lint } from 'markdownlint/sync';
 import { formatLintResults } from 'markdownlint/helpers';
+import { Editor, rootCtx, defaultValueCtx } from '@milkdown/kit/core';
+import {
+  commonmark, toggleStrongCommand, toggleEmphasisCommand, wrapInOrderedListCommand, wrapInBulletListCommand, wrapInBlockquoteCommand,
+  createCodeBlockCommand
+} from '@milkdown/kit/preset/commonmark';
+import { gfm, toggleStrikethroughCommand, insertTableCommand } from '@milkdown/kit/preset/gfm';
+import { history, undoCommand, redoCommand } from '@milkdown/kit/plugin/history';
+import { listener, listenerCtx } from '@milkdown/kit/plugin/listener';
+import { callCommand, getMarkdown } from '@milkdown/kit/utils';
+import '@milkdown/kit/prose/view/style/prosemirror.css';
+import '@milkdown/kit/prose/tables/style/tables.css';
 
 // markdownlint configs by MarkdownPresets value.
 const lintConfigs = [{ default: true }];
@@ -14,6 +25,12 @@ const ckEditorCommands = {
   toggleBold: 'bold', toggleItalic: 'italic', toggleStrikethrough: 'strikethrough', insertTable: 'insertTable',
   wrapInOrderList: 'numberedList', wrapInUnorderList: 'bulletedList', wrapInBlockQuote: 'blockQuote',
   wrapInCodeBlock: 'codeBlock', toggleUndo: 'undo', toggleRedo: 'redo'
+};
+
+const milkdownCommands = {
+  toggleBold: toggleStrongCommand, toggleItalic: toggleEmphasisCommand, toggleStrikethrough: toggleStrikethroughCommand,
+  insertTable: insertTableCommand, wrapInOrderList: wrapInOrderedListCommand, wrapInUnorderList: wrapInBulletListCommand,
+  wrapInBlockQuote: wrapInBlockquoteCommand, wrapInCodeBlock: createCodeBlockCommand, toggleUndo: undoCommand, toggleRedo: redoCommand
 };
 
 // Markdown heading levels map one to one, so that `# x` stays `# x`.
@@ -37,8 +54,18 @@ export async function initializeCKEditor(elementId, content, component, licenseK
   return editor;
 }
 
+export const initializeMilkdownEditor = (elementId, content, component) => Editor.make()
+  .config(ctx => {
+    ctx.set(rootCtx, document.getElementById(elementId));
+    ctx.set(defaultValueCtx, content);
+    ctx.get(listenerCtx).markdownUpdated((_, markdown) => component.invokeMethodAsync('OnEditorContentChanged', markdown));
+  })
+  .use(commonmark).use(gfm).use(history).use(listener)
+  .create();
+
 const editors = {
-  CKEditor: { getContent: editor => editor.getData(), execute: (editor, command) => editor.execute(ckEditorCommands[command]) }
+  CKEditor: { getContent: editor => editor.getData(), execute: (editor, command) => editor.execute(ckEditorCommands[command]) },
+  Milkdown: { getContent: editor => editor.action(getMarkdown()), execute: (editor, command) => editor.action(callCommand(milkdownCommands[command].key)) }
 };
 
 export const getContent = (editor, editorType) => editors[editorType].getContent(editor);

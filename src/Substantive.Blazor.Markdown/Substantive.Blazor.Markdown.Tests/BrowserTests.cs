@@ -21,6 +21,11 @@ public class BrowserTests(ExampleAppFixture example) : IClassFixture<ExampleAppF
     await page.FillAsync("#markdown", "## Typed *text*");
 
     await Expect(page.Locator("article.preview h2 em")).ToHaveTextAsync("text");
+
+    await page.FillAsync("#markdown", "Raw <b onclick=\"this.remove()\">html</b>");
+
+    await Expect(page.Locator("article.preview b")).ToHaveTextAsync("html");
+    await Expect(page.Locator("article.preview b[onclick]")).ToHaveCountAsync(0);
   }
 
   [Fact]

@@ -1,5 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Text;
+using Ganss.Xss;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Substantive.ComponentModel.Blazor;
@@ -17,7 +18,7 @@ public class MarkdownArticle : ComponentBase, IInlineStyleParameters
   protected override async Task OnParametersSetAsync()
   {
     ValueTask<string> task = MarkdownParser.ParseMarkdownToHtmlAsync(Content);
-    htmlContent = await task.ConfigureAwait(false);
+    htmlContent = new HtmlSanitizer { AllowedAttributes = { "class", "id" } }.Sanitize(await task.ConfigureAwait(false));
   }
 
   protected override void OnInitialized()

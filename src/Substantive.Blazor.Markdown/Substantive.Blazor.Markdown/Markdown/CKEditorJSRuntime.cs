@@ -16,17 +16,15 @@ public class CKEditorJSRuntime : IAsyncDisposable, IMarkdownEditor
   {
     var jsModule = await jsModuleTask.Value.ConfigureAwait(false);
     componentReference = DotNetObjectReference.Create(component);
-    ValueTask<IJSObjectReference> task = jsModule.InvokeAsync<IJSObjectReference>("initializeCKEditor", cancellationToken,
-      elementId, content, componentReference, (component as CKEditor)?.LicenseKey);
-    editorInstance = await task.ConfigureAwait(false);
+    editorInstance = await jsModule.InvokeAsync<IJSObjectReference>("initializeCKEditor", cancellationToken,
+      elementId, content, componentReference, (component as CKEditor)?.LicenseKey).ConfigureAwait(false);
   }
 
   public async ValueTask<string> GetContent(CancellationToken cancellationToken = default)
   {
     if (editorInstance == null) { throw new InvalidOperationException("Editor is not initialized."); }
     var jsModule = await jsModuleTask.Value.ConfigureAwait(false);
-    const string editorType = "CKEditor";
-    return await jsModule.InvokeAsync<string>("getContent", cancellationToken, editorInstance, editorType).ConfigureAwait(false);
+    return await jsModule.InvokeAsync<string>("getContent", cancellationToken, editorInstance, "CKEditor").ConfigureAwait(false);
   }
 
   public async ValueTask ToggleBold(CancellationToken cancellationToken = default) =>

@@ -17,8 +17,8 @@ public class MarkdownArticle : ComponentBase, IInlineStyleParameters
 
   protected override async Task OnParametersSetAsync()
   {
-    ValueTask<string> task = MarkdownParser.ParseMarkdownToHtmlAsync(Content);
-    htmlContent = new HtmlSanitizer { AllowedAttributes = { "class", "id" } }.Sanitize(await task.ConfigureAwait(false));
+    htmlContent = new HtmlSanitizer { AllowedAttributes = { "class", "id" } }
+      .Sanitize(await MarkdownParser.ParseMarkdownToHtmlAsync(Content).ConfigureAwait(false));
   }
 
   protected override void OnInitialized()

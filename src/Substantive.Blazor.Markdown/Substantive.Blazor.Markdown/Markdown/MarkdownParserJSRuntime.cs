@@ -14,8 +14,7 @@ public class MarkdownParserJSRuntime : IMarkdownParser, IAsyncDisposable
   public async ValueTask<string> ParseHtmlToMarkdownAsync(string htmlContent, CancellationToken cancellationToken = default)
   {
     var jsModule = await jsModuleTask.Value.ConfigureAwait(false);
-    string result = await jsModule.InvokeAsync<string>("parseHtmlToMarkdown", cancellationToken, htmlContent).ConfigureAwait(false);
-    return result;
+    return await jsModule.InvokeAsync<string>("parseHtmlToMarkdown", cancellationToken, htmlContent).ConfigureAwait(false);
   }
 
   public async ValueTask<string> ParseMarkdownToHtmlAsync(string markdownContent, CancellationToken cancellationToken = default) =>

@@ -15,10 +15,12 @@ public class MarkdownArticle : ComponentBase, IInlineStyleParameters
 
   private string htmlContent;
 
+  // Built once: its allow-lists are only read, so one instance serves every article.
+  private static readonly HtmlSanitizer Sanitizer = new() { AllowedAttributes = { "class", "id" } };
+
   protected override async Task OnParametersSetAsync()
   {
-    htmlContent = new HtmlSanitizer { AllowedAttributes = { "class", "id" } }
-      .Sanitize(await MarkdownParser.ParseMarkdownToHtmlAsync(Content).ConfigureAwait(false));
+    htmlContent = Sanitizer.Sanitize(await MarkdownParser.ParseMarkdownToHtmlAsync(Content).ConfigureAwait(false));
   }
 
   protected override void OnInitialized()
